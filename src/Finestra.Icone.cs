@@ -123,7 +123,7 @@ public static class Icone {
     g.DrawEllipse(contorno, cerchio);
     using var piena = new SolidBrush(colore);
     // Starting at -90° (top) and sweeping 180° clockwise fills exactly the right half.
-    g.FillPie(piena, cerchio, -90, 180); // la metà destra
+    g.FillPie(piena, cerchio.X, cerchio.Y, cerchio.Width, cerchio.Height, -90, 180); // la metà destra
     return bmp;
   }
 

@@ -10,7 +10,7 @@ using Microsoft.Playwright;
 using System.Text.RegularExpressions;
 
 // Genera i PDF finali tramite Playwright (Chromium) che renderizza l'HTML con Header e numeri di pagina nativi.
-// Due fasi: sul PDF prodotto si aggiungono i metadati e, volendo, gli allegati della stessa email in coda.
+// Due fasi: al PDF prodotto si accodano, volendo, gli allegati della stessa email, e poi si aggiungono i metadati.
 // Riscaldare evita l'avvio a freddo del browser alla prima conversione.
 public static class PdfGenerator
 {
@@ -30,15 +30,16 @@ public static class PdfGenerator
 
     public static void Save(EmailModel mail, string pdfFile, bool includiAllegati = false, int profondita = 0)
     {
-        // Order matters: metadata is written onto the printed PDF, and the merge then copies that
-        // file as the first document.
         SalvaAsync(mail, pdfFile).GetAwaiter().GetResult();
-        ScriviMetadatiPdf(mail, pdfFile);
 
         // Gli allegati non vengono incollati nella pagina mentre si stampa l'email, ma convertiti e aggiunti
         // in coda al PDF gia' fatto.
         if (includiAllegati && profondita < MassimoAnnidamento)
             AccodaAllegati(mail, pdfFile, profondita);
+
+        // Order matters: metadata is written last, onto the final file, because the merge builds a
+        // new document that would drop it.
+        ScriviMetadatiPdf(mail, pdfFile);
     }
 
     // Riconverte gli allegati e li accoda a pdfFile. La profondita' limita la ricorsione sulle email allegate.
@@ -147,7 +148,7 @@ public static class PdfGenerator
             {
                 // Starts from the existing Info so entries already written by the browser are kept
                 // unless overwritten below.
-                Dictionary<string, string> info = lettore.Info;
+                var info = lettore.Info;
                 info["Author"] = EmailReader.PrimoNomeUtile(
                     EmailReader.ReadAccountName(mail.SourceFilePath),
                     Environment.UserName);

@@ -45,7 +45,7 @@ public class ToggleSwitch : Control
 
     private void AdattaDimensione()
     {
-        var h = Font.GetHeight(DeviceDpi);
+        var h = Font.GetHeight();
         // With a font height of 16 the size is 40×21 (16 × 2.52 rounds to 40, and 16 × 1.3 rounds
         // to 21).
         Size = new Size((int)Math.Round(h * 2.52), (int)Math.Round(h * 1.3));
