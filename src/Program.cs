@@ -1,3 +1,5 @@
+using System.Threading;
+
 static class Program {
   [STAThread]
   static void Main(string[] args) {
@@ -8,5 +10,21 @@ static class Program {
       foreach (var errore in errori) MessageBox.Show(errore, Application.ProductName);
       return;
     }
+
+    // senza file si apre la finestra; un secondo avvio richiama quella già aperta
+    if (!IstanzaUnica.PrimoAvvio()) {
+      IstanzaUnica.ChiamaQuelloAperto();
+      return;
+    }
+    Application.EnableVisualStyles();
+    Application.SetCompatibleTextRenderingDefault(false);
+    var scelte = Impostazioni.Leggi();
+    Tavolozza.Carica(scelte.TemaChiaro);
+    // il browser si scalda mentre l'utente guarda la finestra
+    new Thread(PdfGenerator.Riscalda) { IsBackground = true, Name = "Riscaldamento" }.Start();
+    var finestra = new Finestra();
+    IstanzaUnica.Ascolta(() => finestra.BeginInvoke(new Action(finestra.Mostra)));
+    Application.Run(finestra);
+    PdfGenerator.Chiudi();
   }
 }

@@ -34,4 +34,8 @@ static class Ambiente
         try { return Elaboratore.Elabora(file); }
         finally { PdfGenerator.Chiudi(); }
     }
+
+    // tutti i controlli di una finestra, a ogni profondità
+    public static IEnumerable<Control> Controlli(Control contenitore) =>
+        contenitore.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controlli(c)));
 }

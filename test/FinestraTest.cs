@@ -1,0 +1,41 @@
+// La finestra principale e il gestore dei modelli, attraverso i loro controlli.
+public class FinestraTest
+{
+    [Fact]
+    public void LeScelteDellaFinestraSiScrivonoSubitoEAnteprimaLeSegue()
+    {
+        Ambiente.Scelte(s => s with { DataPersonalizzata = new DateTime(2024, 5, 6) });
+        using var finestra = new Finestra();
+        var controlli = Ambiente.Controlli(finestra).ToList();
+
+        controlli.OfType<ToggleSwitch>().Single(t => t.AccessibleName == Testi.Dai("abilita_conversione_pdf")).Checked = false;
+        controlli.OfType<RadioButton>().Single(r => r.Text == Testi.Dai("usa_data_personalizzata")).PerformClick();
+
+        var salvate = Impostazioni.Deserializza(File.ReadAllText(Impostazioni.File));
+        Assert.False(salvate.ConversionePdf);
+        Assert.True(salvate.UsaDataPersonalizzata);
+        Assert.Contains(controlli.OfType<Label>(), l =>
+            l.Text == Testi.Dai("esempio_nome_con", Testi.Dai("data_personalizzata")) + " 2024-05-06 " + Testi.Dai("nome_esempio") + ".pdf");
+    }
+
+    [Fact]
+    public void IlModelloAggiuntoEMessoInUsoRinominaIlPdf()
+    {
+        Ambiente.Scelte(s => s with { UsaModello = true });
+        using (var gestore = new TemplateManagerForm(Impostazioni.Leggi()))
+        {
+            gestore.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>()
+                .Single(b => b.Text == Testi.Dai("aggiungi_regola")).PerformClick();
+            var controlli = Ambiente.Controlli(gestore).ToList();
+            controlli.OfType<TextBox>().Single(t => t.AccessibleName == "Prefisso").Text = "NUOVO-";
+            controlli.OfType<CheckBox>().Single(c => c.AccessibleName == "Usa questo modello").Checked = true;
+        }
+        var salvate = Impostazioni.Leggi();
+        Assert.Equal(Assert.Single(salvate.ModelliRidenominazione).Id, salvate.ModelloAttivoId);
+
+        string pdf = Path.Combine(Ambiente.NuovaCartella(), "Fattura.pdf");
+        File.WriteAllText(pdf, "%PDF-1.4");
+        Assert.Empty(Ambiente.Elabora(pdf));
+        Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(pdf)!, "NUOVO-Fattura.pdf")));
+    }
+}
