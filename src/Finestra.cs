@@ -19,9 +19,38 @@ public class Finestra : Form
     private Label? _anteprima;
     private Label? _cartella;
 
+    // l'icona nell'area di notifica e il suo menu, che fa da menu contestuale a ogni finestra
+    private readonly NotifyIcon _icona;
+    public ContextMenuStrip Menu { get; }
+    private readonly int _lato = SystemInformation.SmallIconSize.Height;
+    private readonly ToolStripMenuItem _voceApri, _voceTema, _voceLingua, _voceEsci;
+    private readonly VoceSpunta _vocePdf, _voceRinomina, _voceModello;
+
     public Finestra()
     {
         _scelte = Impostazioni.Leggi();
+        Menu = new ContextMenuStrip { Renderer = new RenderizzatoreMenu(_lato / 4, _lato / 4) };
+        _voceApri = Voce(Mostra);
+        _vocePdf = Spunta("abilita_conversione_pdf", "disabilita_conversione_pdf", Icone.Documento(_lato, Tavolozza.Icona), s => s with { ConversionePdf = !s.ConversionePdf });
+        _voceRinomina = Spunta("abilita_ridenominazione", "disabilita_ridenominazione", Icone.Matita(_lato, Tavolozza.Icona), s => s with { Rinomina = !s.Rinomina });
+        _voceModello = Spunta("abilita_modello", "disabilita_modello", Icone.Stella(_lato, Tavolozza.Icona), s => s with { UsaModello = !s.UsaModello });
+        _voceTema = Voce(() => CambiaDalMenu(s => s with { TemaChiaro = !s.TemaChiaro }));
+        _voceLingua = Voce(() => { });
+        foreach (string codice in Testi.Codici)
+            _voceLingua.DropDownItems.Add(new ToolStripMenuItem(Testi.Nomi[codice], null, (_, _) => CambiaDalMenu(s => s with { Lingua = codice })) { Tag = codice });
+        _voceEsci = Voce(Esci);
+        _voceLingua.DropDown.Renderer = Menu.Renderer;
+        // separatori: dopo "apri", dopo i tre interruttori, prima di "esci"
+        Menu.Items.Insert(1, new ToolStripSeparator());
+        Menu.Items.Insert(5, new ToolStripSeparator());
+        Menu.Items.Insert(8, new ToolStripSeparator());
+        Menu.Opening += (_, _) => AggiornaMenu(Impostazioni.Leggi());
+        AggiornaMenu(_scelte);
+
+        _icona = new NotifyIcon { Icon = IconaApp.Orologio(), Text = Application.ProductName, ContextMenuStrip = Menu, Visible = true };
+        _icona.DoubleClick += (_, _) => Mostra();
+        ContextMenuStrip = Menu;
+
         Icon = IconaApp.Finestra();
         StartPosition = FormStartPosition.CenterScreen;
         FormBorderStyle = FormBorderStyle.FixedSingle;
@@ -106,6 +135,88 @@ public class Finestra : Form
         ResumeLayout();
         AggiornaAnteprima();
         if (IsHandleCreated) TavolozzaFinestra.BarraTitolo(Handle, !_colori.Chiaro);
+    }
+
+    // chiudendo la finestra il programma resta nell'area di notifica; "Esci" lo termina
+    protected override void OnFormClosing(FormClosingEventArgs e)
+    {
+        base.OnFormClosing(e);
+        if (e.CloseReason != CloseReason.UserClosing) return;
+        e.Cancel = true;
+        Hide();
+    }
+
+    private void Esci()
+    {
+        _icona.Visible = false;
+        PdfGenerator.Chiudi();
+        Application.Exit();
+    }
+
+    private ToolStripMenuItem Voce(Action azione)
+    {
+        var voce = new ToolStripMenuItem { ImageScaling = ToolStripItemImageScaling.None };
+        voce.Click += (_, _) => azione();
+        Menu.Items.Add(voce);
+        return voce;
+    }
+
+    private VoceSpunta Spunta(string seSpenta, string seAttiva, Bitmap icona, Func<Configurazione, Configurazione> cambia)
+    {
+        var voce = new VoceSpunta(Testi.Dai(seSpenta), Testi.Dai(seAttiva), icona, _lato, _lato / 4) { Tag = new[] { seSpenta, seAttiva } };
+        voce.Click += (_, _) => CambiaDalMenu(cambia);
+        Menu.Items.Add(voce);
+        return voce;
+    }
+
+    // l'immagine di una voce: la colonna della spunta, poi il pittogramma, come nelle VoceSpunta
+    private Bitmap Immagine(Bitmap pittogramma, bool spuntata = false)
+    {
+        using (pittogramma)
+        using (var spunta = spuntata ? Icone.Spunta(_lato, Tavolozza.VerdeAttivo) : null)
+            return Icone.Comporre(spunta, pittogramma, _lato, _lato / 4);
+    }
+
+    // il menu mostra lo stato salvato, nella lingua e nei colori correnti
+    private void AggiornaMenu(Configurazione scelte)
+    {
+        Menu.Font = new Font(Testi.Carattere, 9f);
+        Menu.RightToLeft = Testi.DaDestraASinistra ? RightToLeft.Yes : RightToLeft.No;
+        Menu.BackColor = _voceLingua.DropDown.BackColor = Tavolozza.Fondo;
+        Menu.ForeColor = _voceLingua.DropDown.ForeColor = Tavolozza.Testo;
+        _voceApri.Text = Testi.Dai("apri_impostazioni");
+        _voceApri.Image = Immagine(Icone.Ingranaggio(_lato, Tavolozza.Icona));
+        foreach (var voce in new[] { _vocePdf, _voceRinomina, _voceModello })
+        {
+            var chiavi = (string[])voce.Tag;
+            voce.CambiaTesti(Testi.Dai(chiavi[0]), Testi.Dai(chiavi[1]));
+        }
+        _vocePdf.CambiaIcona(Icone.Documento(_lato, Tavolozza.Icona));
+        _voceRinomina.CambiaIcona(Icone.Matita(_lato, Tavolozza.Icona));
+        _voceModello.CambiaIcona(Icone.Stella(_lato, Tavolozza.Icona));
+        _vocePdf.MostraStato(scelte.ConversionePdf);
+        _voceRinomina.MostraStato(scelte.Rinomina);
+        _voceModello.MostraStato(scelte.UsaModello);
+        _voceTema.Text = Testi.Dai(scelte.TemaChiaro ? "passa_tema_scuro" : "passa_tema_chiaro");
+        _voceTema.Image = Immagine(Icone.Tema(_lato, Tavolozza.Icona));
+        _voceLingua.Text = Testi.Dai("lingua");
+        _voceLingua.Image = Immagine(Bandiere.Dai(Testi.Corrente, _lato));
+        _voceLingua.DropDown.Font = Menu.Font;
+        foreach (ToolStripItem voce in _voceLingua.DropDownItems)
+            voce.Image = Immagine(Bandiere.Dai((string)voce.Tag, _lato), (string)voce.Tag == Testi.Corrente);
+        _voceEsci.Text = Testi.Dai("esci");
+        _voceEsci.Image = Immagine(Icone.Uscita(_lato, Tavolozza.Icona));
+    }
+
+    // una scelta dal menu: si rilegge, si scrive subito, e menu e finestre aperte la seguono
+    private void CambiaDalMenu(Func<Configurazione, Configurazione> cambia)
+    {
+        var scelte = cambia(Impostazioni.Leggi());
+        Impostazioni.Scrivi(scelte);
+        Testi.Imposta(scelte.Lingua);
+        Tavolozza.Carica(scelte.TemaChiaro);
+        AggiornaMenu(scelte);
+        Costruisci();
     }
 
     // riporta davanti la finestra, anche se nascosta o ridotta a icona

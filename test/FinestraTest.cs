@@ -38,4 +38,48 @@ public class FinestraTest
         Assert.Empty(Ambiente.Elabora(pdf));
         Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(pdf)!, "NUOVO-Fattura.pdf")));
     }
+
+    static ToolStripItem Voce(Finestra finestra, string chiave) =>
+        finestra.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(v => v.Text == Testi.Dai(chiave));
+
+    [Fact]
+    public void LaVoceDelMenuSpegneERiaccendeLaRidenominazione()
+    {
+        Ambiente.Scelte(s => s);
+        using var finestra = new Finestra();
+
+        Voce(finestra, "disabilita_ridenominazione").PerformClick();
+        Assert.False(Impostazioni.Leggi().Rinomina);
+        Assert.Equal(Testi.Dai("abilita_ridenominazione"), finestra.ContextMenuStrip.Items.OfType<VoceSpunta>().ElementAt(1).Text);
+        Assert.False(Ambiente.Controlli(finestra).OfType<ToggleSwitch>().Single(t => t.AccessibleName == Testi.Dai("abilita_ridenominazione")).Checked);
+
+        Voce(finestra, "abilita_ridenominazione").PerformClick();
+        Assert.True(Impostazioni.Leggi().Rinomina);
+    }
+
+    [Fact]
+    public void LaLinguaSceltaDalMenuCambiaMenuEFinestra()
+    {
+        Ambiente.Scelte(s => s);
+        using var finestra = new Finestra();
+
+        ((ToolStripMenuItem)Voce(finestra, "lingua")).DropDownItems.Cast<ToolStripItem>().Single(v => v.Text == "Italiano").PerformClick();
+
+        Assert.Equal("it", Impostazioni.Leggi().Lingua);
+        Assert.Contains(finestra.ContextMenuStrip.Items.Cast<ToolStripItem>(), v => v.Text == "Apri impostazioni");
+        Assert.Contains(Ambiente.Controlli(finestra), c => c.Text == "Ridenominazione");
+        Testi.Imposta("en");
+    }
+
+    [Fact]
+    public void IlTemaSceltoDalMenuColoraLaFinestra()
+    {
+        Ambiente.Scelte(s => s);
+        using var finestra = new Finestra();
+
+        Voce(finestra, "passa_tema_scuro").PerformClick();
+
+        Assert.False(Impostazioni.Leggi().TemaChiaro);
+        Assert.Equal(TavolozzaFinestra.Per(false).Sfondo, finestra.BackColor);
+    }
 }
