@@ -71,7 +71,7 @@ public static class Elaboratore {
 
   // prova a creare davvero il percorso, senza sovrascriverne uno esistente: l'apertura è atomica, nessun
   // altro può prendersi lo stesso nome fra il controllo e la scrittura
-  static bool Prenota(string percorso) {
+  internal static bool Prenota(string percorso) {
     try {
       using (new FileStream(percorso, FileMode.CreateNew, FileAccess.Write, FileShare.None)) return true;
     } catch (IOException) when (File.Exists(percorso)) {

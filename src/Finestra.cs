@@ -18,6 +18,7 @@ public class Finestra : Form
     private int _u;
     private Label? _anteprima;
     private Label? _cartella;
+    private DropZoneForm? _dropZone;
 
     // l'icona nell'area di notifica e il suo menu, che fa da menu contestuale a ogni finestra
     private readonly NotifyIcon _icona;
@@ -123,7 +124,11 @@ public class Finestra : Form
         pagina.Controls.Add(_anteprima);
 
         pagina.Controls.Add(Titolo("modalita_avanzata"));
-        pagina.Controls.Add(Interruttore("abilita_drop_zone", _scelte.DropZone, acceso => Cambia(s => s with { DropZone = acceso })));
+        pagina.Controls.Add(Interruttore("abilita_drop_zone", _scelte.DropZone, acceso =>
+        {
+            Cambia(s => s with { DropZone = acceso });
+            MostraDropZone(acceso);
+        }));
         pagina.Controls.Add(Testo(Testi.Dai("spiegazione_drop_zone"), _colori.TestoTenue));
         _cartella = Testo(_scelte.CartellaDropZone, _colori.Testo);
         var sfoglia = Bottone("sfoglia");
@@ -135,6 +140,24 @@ public class Finestra : Form
         ResumeLayout();
         AggiornaAnteprima();
         if (IsHandleCreated) TavolozzaFinestra.BarraTitolo(Handle, !_colori.Chiaro);
+    }
+
+    protected override void OnShown(EventArgs e)
+    {
+        base.OnShown(e);
+        // dopo che la finestra principale è comparsa, così la Drop Zone le resta davanti
+        if (_scelte.DropZone && _scelte.DropZoneAllAvvio) BeginInvoke(new Action(() => MostraDropZone(true)));
+    }
+
+    private void MostraDropZone(bool aperta)
+    {
+        if (!aperta)
+        {
+            _dropZone?.Close();
+            return;
+        }
+        if (_dropZone == null || _dropZone.IsDisposed) _dropZone = new DropZoneForm(this);
+        _dropZone.Show();
     }
 
     // chiudendo la finestra il programma resta nell'area di notifica; "Esci" lo termina
@@ -217,6 +240,7 @@ public class Finestra : Form
         Tavolozza.Carica(scelte.TemaChiaro);
         AggiornaMenu(scelte);
         Costruisci();
+        if (_dropZone is { IsDisposed: false }) _dropZone.Costruisci();
     }
 
     // riporta davanti la finestra, anche se nascosta o ridotta a icona
