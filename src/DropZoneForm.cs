@@ -28,7 +28,7 @@ public class DropZoneForm : Form
         MaximizeBox = false;
         AutoScaleMode = AutoScaleMode.None;
         AllowDrop = true;
-        ContextMenuStrip = principale.Menu;
+        ContextMenuStrip = principale.MenuContestuale;
         Costruisci();
     }
 

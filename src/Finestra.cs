@@ -22,7 +22,7 @@ public class Finestra : Form
 
     // l'icona nell'area di notifica e il suo menu, che fa da menu contestuale a ogni finestra
     private readonly NotifyIcon _icona;
-    public ContextMenuStrip Menu { get; }
+    public ContextMenuStrip MenuContestuale { get; }
     private readonly int _lato = SystemInformation.SmallIconSize.Height;
     private readonly ToolStripMenuItem _voceApri, _voceTema, _voceLingua, _voceEsci;
     private readonly VoceSpunta _vocePdf, _voceRinomina, _voceModello;
@@ -30,7 +30,7 @@ public class Finestra : Form
     public Finestra()
     {
         _scelte = Impostazioni.Leggi();
-        Menu = new ContextMenuStrip { Renderer = new RenderizzatoreMenu(_lato / 4, _lato / 4) };
+        MenuContestuale = new ContextMenuStrip { Renderer = new RenderizzatoreMenu(_lato / 4, _lato / 4) };
         _voceApri = Voce(Mostra);
         _vocePdf = Spunta("abilita_conversione_pdf", "disabilita_conversione_pdf", Icone.Documento(_lato, Tavolozza.Icona), s => s with { ConversionePdf = !s.ConversionePdf });
         _voceRinomina = Spunta("abilita_ridenominazione", "disabilita_ridenominazione", Icone.Matita(_lato, Tavolozza.Icona), s => s with { Rinomina = !s.Rinomina });
@@ -40,17 +40,17 @@ public class Finestra : Form
         foreach (string codice in Testi.Codici)
             _voceLingua.DropDownItems.Add(new ToolStripMenuItem(Testi.Nomi[codice], null, (_, _) => CambiaDalMenu(s => s with { Lingua = codice })) { Tag = codice });
         _voceEsci = Voce(Esci);
-        _voceLingua.DropDown.Renderer = Menu.Renderer;
+        _voceLingua.DropDown.Renderer = MenuContestuale.Renderer;
         // separatori: dopo "apri", dopo i tre interruttori, prima di "esci"
-        Menu.Items.Insert(1, new ToolStripSeparator());
-        Menu.Items.Insert(5, new ToolStripSeparator());
-        Menu.Items.Insert(8, new ToolStripSeparator());
-        Menu.Opening += (_, _) => AggiornaMenu(Impostazioni.Leggi());
+        MenuContestuale.Items.Insert(1, new ToolStripSeparator());
+        MenuContestuale.Items.Insert(5, new ToolStripSeparator());
+        MenuContestuale.Items.Insert(8, new ToolStripSeparator());
+        MenuContestuale.Opening += (_, _) => AggiornaMenu(Impostazioni.Leggi());
         AggiornaMenu(_scelte);
 
-        _icona = new NotifyIcon { Icon = IconaApp.Orologio(), Text = Application.ProductName, ContextMenuStrip = Menu, Visible = true };
+        _icona = new NotifyIcon { Icon = IconaApp.Orologio(), Text = Application.ProductName, ContextMenuStrip = MenuContestuale, Visible = true };
         _icona.DoubleClick += (_, _) => Mostra();
-        ContextMenuStrip = Menu;
+        ContextMenuStrip = MenuContestuale;
 
         Icon = IconaApp.Finestra();
         StartPosition = FormStartPosition.CenterScreen;
@@ -180,7 +180,7 @@ public class Finestra : Form
     {
         var voce = new ToolStripMenuItem { ImageScaling = ToolStripItemImageScaling.None };
         voce.Click += (_, _) => azione();
-        Menu.Items.Add(voce);
+        MenuContestuale.Items.Add(voce);
         return voce;
     }
 
@@ -188,7 +188,7 @@ public class Finestra : Form
     {
         var voce = new VoceSpunta(Testi.Dai(seSpenta), Testi.Dai(seAttiva), icona, _lato, _lato / 4) { Tag = new[] { seSpenta, seAttiva } };
         voce.Click += (_, _) => CambiaDalMenu(cambia);
-        Menu.Items.Add(voce);
+        MenuContestuale.Items.Add(voce);
         return voce;
     }
 
@@ -203,10 +203,10 @@ public class Finestra : Form
     // il menu mostra lo stato salvato, nella lingua e nei colori correnti
     private void AggiornaMenu(Configurazione scelte)
     {
-        Menu.Font = new Font(Testi.Carattere, 9f);
-        Menu.RightToLeft = Testi.DaDestraASinistra ? RightToLeft.Yes : RightToLeft.No;
-        Menu.BackColor = _voceLingua.DropDown.BackColor = Tavolozza.Fondo;
-        Menu.ForeColor = _voceLingua.DropDown.ForeColor = Tavolozza.Testo;
+        MenuContestuale.Font = new Font(Testi.Carattere, 9f);
+        MenuContestuale.RightToLeft = Testi.DaDestraASinistra ? RightToLeft.Yes : RightToLeft.No;
+        MenuContestuale.BackColor = _voceLingua.DropDown.BackColor = Tavolozza.Fondo;
+        MenuContestuale.ForeColor = _voceLingua.DropDown.ForeColor = Tavolozza.Testo;
         _voceApri.Text = Testi.Dai("apri_impostazioni");
         _voceApri.Image = Immagine(Icone.Ingranaggio(_lato, Tavolozza.Icona));
         foreach (var voce in new[] { _vocePdf, _voceRinomina, _voceModello })
@@ -224,7 +224,7 @@ public class Finestra : Form
         _voceTema.Image = Immagine(Icone.Tema(_lato, Tavolozza.Icona));
         _voceLingua.Text = Testi.Dai("lingua");
         _voceLingua.Image = Immagine(Bandiere.Dai(Testi.Corrente, _lato));
-        _voceLingua.DropDown.Font = Menu.Font;
+        _voceLingua.DropDown.Font = MenuContestuale.Font;
         foreach (ToolStripItem voce in _voceLingua.DropDownItems)
             voce.Image = Immagine(Bandiere.Dai((string)voce.Tag, _lato), (string)voce.Tag == Testi.Corrente);
         _voceEsci.Text = Testi.Dai("esci");
@@ -251,10 +251,11 @@ public class Finestra : Form
         Activate();
     }
 
-    // ogni cambiamento si scrive subito, e l'anteprima lo segue
+    // ogni cambiamento si scrive subito, sulle impostazioni rilette (la Drop Zone ne scrive altre), e
+    // l'anteprima lo segue
     private void Cambia(Func<Configurazione, Configurazione> cambia)
     {
-        _scelte = cambia(_scelte);
+        _scelte = cambia(Impostazioni.Leggi());
         Impostazioni.Scrivi(_scelte);
         AggiornaAnteprima();
     }
