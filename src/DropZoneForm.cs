@@ -19,6 +19,7 @@ public class DropZoneForm : Form
     private Func<string> _stato = () => Testi.Dai("stato_pronto");
     private Label? _etichettaStato;
     private Label? _etichettaCoda;
+    private TavolozzaFinestra _colori = TavolozzaFinestra.Per(true);
 
     public DropZoneForm(Finestra principale)
     {
@@ -35,14 +36,14 @@ public class DropZoneForm : Form
     protected override void OnHandleCreated(EventArgs e)
     {
         base.OnHandleCreated(e);
-        TavolozzaFinestra.BarraTitolo(Handle, !Impostazioni.Leggi().TemaChiaro);
+        TavolozzaFinestra.BarraTitolo(Handle, !_colori.Chiaro);
     }
 
     /// <summary>Tutta l'interfaccia, da capo, nella lingua e nel tema correnti.</summary>
     public void Costruisci()
     {
         var scelte = Impostazioni.Leggi();
-        var colori = TavolozzaFinestra.Per(scelte.TemaChiaro);
+        _colori = TavolozzaFinestra.Per(scelte.TemaChiaro);
         SuspendLayout();
         while (Controls.Count > 0) Controls[0].Dispose();
 
@@ -50,8 +51,8 @@ public class DropZoneForm : Form
         RightToLeft = Testi.DaDestraASinistra ? RightToLeft.Yes : RightToLeft.No;
         int u = Font.Height;
         Text = Application.ProductName;
-        BackColor = colori.Sfondo;
-        ForeColor = colori.Testo;
+        BackColor = _colori.Sfondo;
+        ForeColor = _colori.Testo;
         TopMost = scelte.DropZoneInPrimoPiano;
         ClientSize = new Size(u * 26, u * 24);
 
@@ -62,12 +63,12 @@ public class DropZoneForm : Form
         for (int i = 0; i < 3; i++) centro.RowStyles.Add(new RowStyle(SizeType.AutoSize));
         centro.RowStyles.Add(new RowStyle(SizeType.Percent, 50));
         centro.Controls.Add(new IconaBusta { Size = new Size(u * 5, u * 5), Anchor = AnchorStyles.None }, 0, 1);
-        centro.Controls.Add(Scritta(Testi.Dai("rilascia_qui"), colori.Testo, new Font(Font, FontStyle.Bold)), 0, 2);
-        centro.Controls.Add(Scritta(Testi.Dai("spiegazione_temporanea"), colori.TestoTenue, Font), 0, 3);
+        centro.Controls.Add(Scritta(Testi.Dai("rilascia_qui"), _colori.Testo, new Font(Font, FontStyle.Bold)), 0, 2);
+        centro.Controls.Add(Scritta(Testi.Dai("spiegazione_temporanea"), _colori.TestoTenue, Font), 0, 3);
         area.Controls.Add(centro);
 
-        _etichettaStato = new Label { AutoSize = true, MaximumSize = new Size(u * 24, 0), ForeColor = colori.Testo };
-        _etichettaCoda = new Label { AutoSize = true, ForeColor = colori.TestoTenue };
+        _etichettaStato = new Label { AutoSize = true, MaximumSize = new Size(u * 24, 0), ForeColor = _colori.Testo };
+        _etichettaCoda = new Label { AutoSize = true, ForeColor = _colori.TestoTenue };
         var inPrimoPiano = new ToggleSwitch { Checked = scelte.DropZoneInPrimoPiano, AccessibleName = Testi.Dai("mantieni_in_primo_piano") };
         inPrimoPiano.CheckedChanged += (_, _) =>
         {
@@ -83,7 +84,7 @@ public class DropZoneForm : Form
         piede.Controls.Add(_etichettaCoda, 0, 1);
         piede.SetColumnSpan(_etichettaCoda, 2);
         piede.Controls.Add(inPrimoPiano, 0, 2);
-        piede.Controls.Add(new Label { Text = Testi.Dai("mantieni_in_primo_piano"), AutoSize = true, Anchor = AnchorStyles.Left, ForeColor = colori.Testo }, 1, 2);
+        piede.Controls.Add(new Label { Text = Testi.Dai("mantieni_in_primo_piano"), AutoSize = true, Anchor = AnchorStyles.Left, ForeColor = _colori.Testo }, 1, 2);
         piede.Controls.Add(impostazioni, 0, 3);
         piede.SetColumnSpan(impostazioni, 2);
 
@@ -95,7 +96,7 @@ public class DropZoneForm : Form
         foreach (Control controllo in Controls) Accetta(controllo);
         ResumeLayout();
         MostraStato(_stato);
-        if (IsHandleCreated) TavolozzaFinestra.BarraTitolo(Handle, !colori.Chiaro);
+        if (IsHandleCreated) TavolozzaFinestra.BarraTitolo(Handle, !_colori.Chiaro);
     }
 
     private static Label Scritta(string testo, Color colore, Font carattere) => new Label

@@ -231,14 +231,13 @@ public class Finestra : Form
         _voceEsci.Image = Immagine(Icone.Uscita(_lato, Tavolozza.Icona));
     }
 
-    // una scelta dal menu: si rilegge, si scrive subito, e menu e finestre aperte la seguono
+    // una scelta dal menu si scrive come le altre, poi menu e finestre aperte la seguono
     private void CambiaDalMenu(Func<Configurazione, Configurazione> cambia)
     {
-        var scelte = cambia(Impostazioni.Leggi());
-        Impostazioni.Scrivi(scelte);
-        Testi.Imposta(scelte.Lingua);
-        Tavolozza.Carica(scelte.TemaChiaro);
-        AggiornaMenu(scelte);
+        Cambia(cambia);
+        Testi.Imposta(_scelte.Lingua);
+        Tavolozza.Carica(_scelte.TemaChiaro);
+        AggiornaMenu(_scelte);
         Costruisci();
         if (_dropZone is { IsDisposed: false }) _dropZone.Costruisci();
     }
