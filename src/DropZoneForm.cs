@@ -168,9 +168,7 @@ public class DropZoneForm : Form
         for (int i = 0; i < nomi.Count; i++)
         {
             string percorso = RegoleNome.PrimoLibero(Path.Combine(cartella, nomi[i]), Elaboratore.Prenota);
-            using (Stream contenuto = Contenuto(dati, i, nomi.Count))
-            using (FileStream file = File.Create(percorso))
-                contenuto.CopyTo(file);
+            Salva(dati, i, nomi.Count, percorso);
             salvati.Add(percorso);
         }
         return salvati;
@@ -192,34 +190,74 @@ public class DropZoneForm : Form
     }
 
     /// <summary>
-    /// Il contenuto dell'elemento <paramref name="indice"/>: con più elementi lo dà il GetData
-    /// del IDataObject COM con quell'indice; con uno solo basta il flusso FileContents.
+    /// Scrive l'elemento <paramref name="indice"/> in <paramref name="percorso"/>. Con uno solo basta il
+    /// flusso FileContents, se c'è; altrimenti lo dà il GetData del IDataObject COM con quell'indice:
+    /// un allegato come flusso, un messaggio di Outlook come storage, che si scrive come file composto.
     /// </summary>
-    private static Stream Contenuto(IDataObject dati, int indice, int quanti)
+    private static void Salva(IDataObject dati, int indice, int quanti, string percorso)
     {
-        if (quanti == 1) return (Stream)dati.GetData("FileContents");
+        if (quanti == 1 && dati.GetData("FileContents") is Stream contenuto)
+        {
+            using (contenuto)
+            using (FileStream file = File.Create(percorso))
+                contenuto.CopyTo(file);
+            return;
+        }
 
         var formato = new FORMATETC
         {
             cfFormat = (short)DataFormats.GetFormat("FileContents").Id,
             dwAspect = DVASPECT.DVASPECT_CONTENT,
             lindex = indice,
-            tymed = TYMED.TYMED_ISTREAM,
+            tymed = TYMED.TYMED_ISTREAM | TYMED.TYMED_ISTORAGE,
         };
         ((System.Runtime.InteropServices.ComTypes.IDataObject)dati).GetData(ref formato, out STGMEDIUM supporto);
-        var flusso = (IStream)Marshal.GetObjectForIUnknown(supporto.unionmember);
+        object oggetto = Marshal.GetObjectForIUnknown(supporto.unionmember);
+        IStorage? copia = null;
         try
         {
-            flusso.Stat(out System.Runtime.InteropServices.ComTypes.STATSTG informazioni, 1);
-            var contenuto = new byte[informazioni.cbSize];
-            flusso.Read(contenuto, contenuto.Length, IntPtr.Zero);
-            return new MemoryStream(contenuto);
+            if (supporto.tymed == TYMED.TYMED_ISTORAGE)
+            {
+                copia = StgCreateDocfile(percorso, STGM_CREATE | STGM_READWRITE | STGM_SHARE_EXCLUSIVE, 0);
+                ((IStorage)oggetto).CopyTo(0, IntPtr.Zero, IntPtr.Zero, copia);
+                copia.Commit(0);
+            }
+            else
+            {
+                var flusso = (IStream)oggetto;
+                flusso.Stat(out System.Runtime.InteropServices.ComTypes.STATSTG informazioni, 1);
+                var letti = new byte[informazioni.cbSize];
+                flusso.Read(letti, letti.Length, IntPtr.Zero);
+                File.WriteAllBytes(percorso, letti);
+            }
         }
         finally
         {
-            Marshal.ReleaseComObject(flusso);
-            Marshal.Release(supporto.unionmember);
+            if (copia != null) Marshal.ReleaseComObject(copia);
+            Marshal.ReleaseComObject(oggetto);
+            ReleaseStgMedium(ref supporto);
         }
+    }
+
+    private const int STGM_READWRITE = 0x2, STGM_SHARE_EXCLUSIVE = 0x10, STGM_CREATE = 0x1000;
+
+    [DllImport("ole32.dll", CharSet = CharSet.Unicode, PreserveSig = false)]
+    private static extern IStorage StgCreateDocfile(string nome, int modo, int riservato);
+
+    [DllImport("ole32.dll")]
+    private static extern void ReleaseStgMedium(ref STGMEDIUM supporto);
+
+    // IStorage nell'ordine della sua tabella fino a Commit; i metodi che non si chiamano tengono solo il posto
+    [ComImport, Guid("0000000B-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    private interface IStorage
+    {
+        void CreateStream();
+        void OpenStream();
+        void CreateStorage();
+        void OpenStorage();
+        void CopyTo(int quantiEsclusi, IntPtr esclusi, IntPtr nomiEsclusi, IStorage destinazione);
+        void MoveElementTo();
+        void Commit(int modo);
     }
 
     // i file ricevuti aspettano in coda; se nessun gruppo è in corso, ne parte uno
