@@ -168,7 +168,8 @@ public class DropZoneForm : Form
         for (int i = 0; i < nomi.Count; i++)
         {
             string percorso = RegoleNome.PrimoLibero(Path.Combine(cartella, nomi[i]), Elaboratore.Prenota);
-            Salva(dati, i, nomi.Count, percorso);
+            try { Salva(dati, i, nomi.Count, percorso); }
+            catch { Elaboratore.TogliIlSegnaposto(percorso); throw; }
             salvati.Add(percorso);
         }
         return salvati;

@@ -82,5 +82,5 @@ public static class Elaboratore {
   /// <summary>
   /// Cleanup errors are swallowed so they cannot replace the error that caused the cleanup.
   /// </summary>
-  static void TogliIlSegnaposto(string percorso) { try { if (File.Exists(percorso)) File.Delete(percorso); } catch { } }
+  internal static void TogliIlSegnaposto(string percorso) { try { if (File.Exists(percorso)) File.Delete(percorso); } catch { } }
 }

@@ -14,6 +14,15 @@ public class DropZoneTest
 
     static string Stato(string chiave, params object[] valori) => Testi.Dai("stato", Testi.Dai(chiave, valori));
 
+    // FILEGROUPDESCRIPTORW con un solo elemento, il nome dopo i primi 72 byte del suo FILEDESCRIPTORW
+    static MemoryStream Descrittore(string nome)
+    {
+        var descrittore = new byte[4 + 592];
+        descrittore[0] = 1;
+        Encoding.Unicode.GetBytes(nome).CopyTo(descrittore, 4 + 72);
+        return new MemoryStream(descrittore);
+    }
+
     // la finestra resta viva mentre il gruppo lavora in sottofondo
     static void Aspetta(Func<bool> fatto)
     {
@@ -59,11 +68,7 @@ public class DropZoneTest
             email.BodyText = "Ciao";
             email.Save(msg);
         }
-        var descrittore = new byte[4 + 592];
-        descrittore[0] = 1;
-        Encoding.Unicode.GetBytes("Posta.msg").CopyTo(descrittore, 4 + 72);
-        var dati = new DataObject();
-        dati.SetData("FileGroupDescriptorW", new MemoryStream(descrittore));
+        var dati = new DataObject("FileGroupDescriptorW", Descrittore("Posta.msg"));
         dati.SetData("FileContents", new MemoryStream(msg.ToArray()));
         using var principale = new Finestra();
         using var zona = new DropZoneForm(principale);
@@ -74,6 +79,20 @@ public class DropZoneTest
         Assert.Equal(
             new[] { DateTime.Now.ToString("yyyy-MM-dd") + " Posta.pdf", "Posta.msg" },
             Directory.GetFiles(cartella).Select(Path.GetFileName).OrderBy(n => n));
+    }
+
+    [Fact]
+    public void UnElementoDiOutlookIlleggibileNonLasciaIlSuoFileNellaCartella()
+    {
+        string cartella = Ambiente.NuovaCartella();
+        Ambiente.Scelte(s => s with { CartellaDropZone = cartella });
+        using var principale = new Finestra();
+        using var zona = new DropZoneForm(principale);
+
+        Rilascia(zona, new DataObject("FileGroupDescriptorW", Descrittore("Ordine.msg")));
+
+        Assert.Contains(Scritte(zona), t => t.StartsWith(Stato("impossibile_leggere_trascinati")));
+        Assert.Empty(Directory.GetFiles(cartella));
     }
 
     [Fact]
