@@ -423,10 +423,10 @@ public class TemplateManagerForm : Form
         if (picker.ShowDialog(this) != DialogResult.OK) return;
 
         System.Collections.Generic.List<RenamingRule> importate;
-        // Only IOException is turned into a message here. Other exceptions from reading or parsing
-        // are not handled in this method.
+        // Qualunque errore nel leggere o nell'interpretare il file, anche un accesso negato,
+        // diventa un messaggio.
         try { importate = Modelli.Deserializza(System.IO.File.ReadAllText(picker.FileName)); }
-        catch (System.IO.IOException dettaglio)
+        catch (Exception dettaglio)
         {
             MessageBox.Show(
                 this,
@@ -477,7 +477,7 @@ public class TemplateManagerForm : Form
                 picker.FileName,
                 Modelli.Serializza(_righe.Select(r => r.Regola)));
         }
-        catch (System.IO.IOException dettaglio)
+        catch (Exception dettaglio) when (dettaglio is System.IO.IOException or UnauthorizedAccessException)
         {
             MessageBox.Show(
                 this,

@@ -39,6 +39,41 @@ public class FinestraTest
         Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(pdf)!, "NUOVO-Fattura.pdf")));
     }
 
+    // Risponde ai dialoghi che l'azione apre: in quello dei file scrive il percorso e conferma,
+    // di un messaggio annota il titolo e lo chiude.
+    static List<string> ConDialoghi(string file, Action azione)
+    {
+        var titoli = new List<string>();
+        using var orologio = new System.Windows.Forms.Timer { Interval = 200 };
+        orologio.Tick += (_, _) =>
+        {
+            foreach (var dialogo in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+            {
+                var controlli = Ambiente.Controlli(dialogo).ToList();
+                var nome = controlli.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                if (nome == null) { titoli.Add(dialogo.Text); dialogo.Close(); continue; }
+                nome.Text = file;
+                dialogo.AcceptButton.PerformClick();
+            }
+        };
+        orologio.Start();
+        azione();
+        return titoli;
+    }
+
+    [Fact]
+    public void UnFileDiModelliCheNonSiLeggeDaUnMessaggioENonChiudeLaFinestra()
+    {
+        Ambiente.Scelte(s => s);
+        string file = Path.Combine(Ambiente.NuovaCartella(), "modelli.json");
+        File.WriteAllText(file, "[null]");
+        using var gestore = new TemplateManagerForm(Impostazioni.Leggi());
+        var importa = gestore.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(b => b.Text == Testi.Dai("importa"));
+
+        Assert.Equal(new[] { Testi.Dai("importazione_non_riuscita") }, ConDialoghi(file, importa.PerformClick));
+        Assert.Empty(Impostazioni.Leggi().ModelliRidenominazione);
+    }
+
     static ToolStripItem Voce(Finestra finestra, string chiave) =>
         finestra.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(v => v.Text == Testi.Dai(chiave));
 
