@@ -216,7 +216,10 @@ public class TemplateManagerForm : Form
     {
         // Both the panel and _righe are emptied, so row indexes restart at 1 and an earlier
         // empty-list label disappears too.
+        var vecchi = _area.Controls.Cast<Control>().ToArray();
         _area.Controls.Clear();
+        // Clear non distrugge i controlli tolti: la griglia di prima va chiusa con le sue righe.
+        foreach (var vecchio in vecchi) vecchio.Dispose();
         _righe.Clear();
 
         _griglia = new TableLayoutPanel
