@@ -32,7 +32,7 @@ public static class Elaboratore {
         try {
           if (RegoleNome.DataDallEmail(opzioni, senzaPunto)) {
             email = EmailReader.Load(sorgente);
-            quando = email.SentDate;
+            quando = email.SentDate ?? ora;
           }
           var nomeFinale = RegoleNome.Nome(opzioniDelFile, Path.GetFileNameWithoutExtension(sorgente), estensione, quando);
           var percorsoFinale = Path.Combine(Path.GetDirectoryName(sorgente) ?? "", nomeFinale);

@@ -12,7 +12,7 @@ public class EmailModel
     public string To { get; set; } = "";
     public string Cc { get; set; } = "";
     public string Subject { get; set; } = "";
-    public DateTime SentDate { get; set; }
+    public DateTime? SentDate { get; set; }
 
     /// <summary>
     /// Cancella la cartella di lavoro con tutto quello che contiene. Gira nei blocchi finally:

@@ -87,7 +87,7 @@ public static class EmailReader
             To = string.Empty,
             Cc = string.Empty,
             Subject = string.Empty,
-            SentDate = ReadSentDate(file) ?? DateTime.Now
+            SentDate = ReadSentDate(file)
         };
     }
 

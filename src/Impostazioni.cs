@@ -245,7 +245,7 @@ public static class Impostazioni
             DropZoneAllAvvio = file.DropZoneAllAvvio,
             DropZoneInPrimoPiano = file.DropZoneInPrimoPiano,
             ModelloAttivoId = file.ModelloAttivoId ?? "",
-            Lingua = file.Lingua ?? "it",
+            Lingua = file.Lingua ?? "en",
             ModelliRidenominazione = [],
             CartellaDropZone = file.CartellaDropZone ?? ""
         };

@@ -631,13 +631,13 @@ public static class PdfGenerator
         List<string> righe = new List<string>();
 
         if (!string.IsNullOrWhiteSpace(mail.From))
-            righe.Add("<div class='header-row'><div class='header-label'>Da:</div><div class='header-value'>" + WebUtility.HtmlEncode(mail.From) + "</div></div>");
+            righe.Add("<div class='header-row'><div class='header-label'>" + Testi.Dai("pdf_da") + ":</div><div class='header-value'>" + WebUtility.HtmlEncode(mail.From) + "</div></div>");
         if (!string.IsNullOrWhiteSpace(mail.To))
-            righe.Add("<div class='header-row'><div class='header-label'>A:</div><div class='header-value'>" + WebUtility.HtmlEncode(mail.To) + "</div></div>");
+            righe.Add("<div class='header-row'><div class='header-label'>" + Testi.Dai("pdf_a") + ":</div><div class='header-value'>" + WebUtility.HtmlEncode(mail.To) + "</div></div>");
         if (!string.IsNullOrWhiteSpace(mail.Cc))
-            righe.Add("<div class='header-row'><div class='header-label'>Cc:</div><div class='header-value'>" + WebUtility.HtmlEncode(mail.Cc) + "</div></div>");
+            righe.Add("<div class='header-row'><div class='header-label'>" + Testi.Dai("pdf_cc") + ":</div><div class='header-value'>" + WebUtility.HtmlEncode(mail.Cc) + "</div></div>");
         if (!string.IsNullOrWhiteSpace(mail.Subject))
-            righe.Add("<div class='header-row'><div class='header-label'>Oggetto:</div><div class='header-value'>" + WebUtility.HtmlEncode(mail.Subject) + "</div></div>");
+            righe.Add("<div class='header-row'><div class='header-label'>" + Testi.Dai("pdf_oggetto") + ":</div><div class='header-value'>" + WebUtility.HtmlEncode(mail.Subject) + "</div></div>");
 
         // Empty when no field is set, leaving the header div empty.
         return string.Join("", righe);

@@ -18,6 +18,7 @@ public static class WordToPdfConverter
         {
             dynamic wordApp = null;
             dynamic doc = null;
+            dynamic documenti = null;
             bool congedato = false;
 
             // Closing is guarded by a flag so the explicit call and the finally block never close
@@ -67,7 +68,7 @@ public static class WordToPdfConverter
                 {
                 }
 
-                dynamic documenti = wordApp.Documents;
+                documenti = wordApp.Documents;
                 // The "-" passwords make a protected document fail to open instead of showing a
                 // password prompt in the hidden instance.
                 doc = documenti.Open(FileName: wordPath, ReadOnly: true, PasswordDocument: "-", WritePasswordDocument: "-", AddToRecentFiles: false, Visible: false);
@@ -84,7 +85,7 @@ public static class WordToPdfConverter
             {
                 Congeda();
                 // COM references are passed on to be released even when opening or saving threw.
-                LavoroOffice.Libera(doc, wordApp);
+                LavoroOffice.Libera(doc, documenti, wordApp);
             }
         });
     }

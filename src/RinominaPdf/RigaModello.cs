@@ -141,6 +141,9 @@ public sealed class RigaModello
         // "A-Fattura-x.pdf".
         _anteprima.Text = _prefisso.Text + NomeEsempio + _suffisso.Text + ".pdf";
         _anteprima.ForeColor = _inUso.Checked ? TavolozzaFinestra.Accento : _colori.TestoTenue;
-        _anteprima.Font = new Font(_anteprima.Font, _inUso.Checked ? FontStyle.Bold : FontStyle.Regular);
+        var vecchio = _anteprima.Font;
+        _anteprima.Font = new Font(vecchio, _inUso.Checked ? FontStyle.Bold : FontStyle.Regular);
+        // Il carattere sostituito è uno dei nostri, tranne la prima volta, quando è quello predefinito.
+        if (!ReferenceEquals(vecchio, Control.DefaultFont)) vecchio.Dispose();
     }
 }
